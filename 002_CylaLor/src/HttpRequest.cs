@@ -220,6 +220,12 @@ namespace CylaLor
                 }
             }
 
+            // Without a container the response's cookies are not read.
+            if (_keepCookie)
+            {
+                request.CookieContainer = new CookieContainer();
+            }
+
             if (_cookies != null && _keepCookie)
             {
                 // Cookies are added under the current request's URL, whatever host first sent
