@@ -5,6 +5,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -111,7 +113,8 @@ namespace LiveService
         private static IResult Reply(int code, string message, JsonNode data)
         {
             var body = new JsonObject { ["code"] = code, ["message"] = message, ["data"] = data };
-            return Results.Text(body.ToJsonString(), "application/json; charset=utf-8");
+            var options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+            return Results.Text(body.ToJsonString(options), "application/json; charset=utf-8");
         }
 
         private static string Base64(string text)

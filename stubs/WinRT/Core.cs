@@ -157,7 +157,7 @@ namespace Windows.Networking.Connectivity
         /// </summary>
         public static ConnectionProfile GetInternetConnectionProfile()
         {
-            return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? new ConnectionProfile() : null;
+            return global::System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? new ConnectionProfile() : null;
         }
     }
 

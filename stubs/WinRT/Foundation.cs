@@ -22,6 +22,22 @@ namespace Windows.Foundation
         Task<TResult> Task { get; }
     }
 
+    public struct Rect
+    {
+        public Rect(double x, double y, double width, double height)
+        {
+            this.X = x;
+            this.Y = y;
+            this.Width = width;
+            this.Height = height;
+        }
+
+        public double X;
+        public double Y;
+        public double Width;
+        public double Height;
+    }
+
     internal class TaskAsyncAction : IAsyncAction
     {
         public TaskAsyncAction(Task task)

@@ -33,9 +33,9 @@ namespace Windows.Storage
                         if (string.IsNullOrEmpty(root))
                         {
                             var name = (Assembly.GetEntryAssembly() ?? typeof(ApplicationData).Assembly).GetName().Name;
-                            root = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "." + name);
+                            root = global::System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "." + name);
                         }
-                        System.IO.Directory.CreateDirectory(root);
+                        global::System.IO.Directory.CreateDirectory(root);
                         _current = new ApplicationData(root);
                     }
                     return _current;
@@ -46,7 +46,7 @@ namespace Windows.Storage
         private ApplicationData(string root)
         {
             this.LocalFolder = new StorageFolder(root);
-            this.LocalSettings = ApplicationDataContainer.Load(System.IO.Path.Combine(root, "settings.json"));
+            this.LocalSettings = ApplicationDataContainer.Load(global::System.IO.Path.Combine(root, "settings.json"));
         }
 
         public StorageFolder LocalFolder { get; private set; }
@@ -71,12 +71,12 @@ namespace Windows.Storage
 
         public IAsyncOperation<StorageFolder> GetFolderAsync(string name)
         {
-            var path = System.IO.Path.Combine(this.Path, name);
+            var path = global::System.IO.Path.Combine(this.Path, name);
             return AsyncInfo.RunWork(() =>
             {
-                if (!System.IO.Directory.Exists(path))
+                if (!global::System.IO.Directory.Exists(path))
                 {
-                    throw new System.IO.FileNotFoundException("The folder does not exist.", path);
+                    throw new global::System.IO.FileNotFoundException("The folder does not exist.", path);
                 }
                 return new StorageFolder(path);
             });
@@ -84,22 +84,22 @@ namespace Windows.Storage
 
         public IAsyncOperation<StorageFolder> CreateFolderAsync(string name)
         {
-            var path = System.IO.Path.Combine(this.Path, name);
+            var path = global::System.IO.Path.Combine(this.Path, name);
             return AsyncInfo.RunWork(() =>
             {
-                System.IO.Directory.CreateDirectory(path);
+                global::System.IO.Directory.CreateDirectory(path);
                 return new StorageFolder(path);
             });
         }
 
         public IAsyncOperation<StorageFile> GetFileAsync(string name)
         {
-            var path = System.IO.Path.Combine(this.Path, name);
+            var path = global::System.IO.Path.Combine(this.Path, name);
             return AsyncInfo.RunWork(() =>
             {
-                if (!System.IO.File.Exists(path))
+                if (!global::System.IO.File.Exists(path))
                 {
-                    throw new System.IO.FileNotFoundException("The file does not exist.", path);
+                    throw new global::System.IO.FileNotFoundException("The file does not exist.", path);
                 }
                 return new StorageFile(path);
             });
@@ -107,10 +107,10 @@ namespace Windows.Storage
 
         public IAsyncOperation<StorageFile> CreateFileAsync(string name)
         {
-            var path = System.IO.Path.Combine(this.Path, name);
+            var path = global::System.IO.Path.Combine(this.Path, name);
             return AsyncInfo.RunWork(() =>
             {
-                System.IO.File.WriteAllBytes(path, new byte[0]);
+                global::System.IO.File.WriteAllBytes(path, new byte[0]);
                 return new StorageFile(path);
             });
         }
@@ -121,7 +121,7 @@ namespace Windows.Storage
         public IAsyncAction DeleteAsync()
         {
             var path = this.Path;
-            return AsyncInfo.RunWork(() => System.IO.Directory.Delete(path, true));
+            return AsyncInfo.RunWork(() => global::System.IO.Directory.Delete(path, true));
         }
     }
 
@@ -137,7 +137,7 @@ namespace Windows.Storage
         public IAsyncAction DeleteAsync()
         {
             var path = this.Path;
-            return AsyncInfo.RunWork(() => System.IO.File.Delete(path));
+            return AsyncInfo.RunWork(() => global::System.IO.File.Delete(path));
         }
     }
 
@@ -169,7 +169,7 @@ namespace Windows.Storage
                 {
                     if (disposition == ApplicationDataCreateDisposition.Existing)
                     {
-                        throw new System.IO.FileNotFoundException("The container does not exist.", name);
+                        throw new global::System.IO.FileNotFoundException("The container does not exist.", name);
                     }
                     container = new ApplicationDataContainer(_root, null);
                     _containers.Add(name, container);
@@ -193,9 +193,9 @@ namespace Windows.Storage
         internal static ApplicationDataContainer Load(string file)
         {
             var root = new ApplicationDataContainer(null, file);
-            if (System.IO.File.Exists(file))
+            if (global::System.IO.File.Exists(file))
             {
-                root.Read(JsonNode.Parse(System.IO.File.ReadAllText(file)).AsObject());
+                root.Read(JsonNode.Parse(global::System.IO.File.ReadAllText(file)).AsObject());
             }
             return root;
         }
@@ -203,8 +203,8 @@ namespace Windows.Storage
         internal void Save()
         {
             var tmp = _file + ".tmp";
-            System.IO.File.WriteAllText(tmp, this.Write().ToJsonString());
-            System.IO.File.Move(tmp, _file, true);
+            global::System.IO.File.WriteAllText(tmp, this.Write().ToJsonString());
+            global::System.IO.File.Move(tmp, _file, true);
         }
 
         private JsonObject Write()

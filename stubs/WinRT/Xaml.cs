@@ -121,21 +121,6 @@ namespace Windows.UI.Xaml
         }
     }
 
-    public class UIElement : DependencyObject
-    {
-        public Visibility Visibility { get; set; }
-        public bool IsHitTestVisible { get; set; } = true;
-        public double Opacity { get; set; } = 1;
-    }
-
-    public class FrameworkElement : UIElement
-    {
-        public double Width { get; set; } = double.NaN;
-        public double Height { get; set; } = double.NaN;
-        public object Tag { get; set; }
-        public string Name { get; set; }
-    }
-
     public delegate void ApplicationInitializationCallback(ApplicationInitializationCallbackParams p);
 
     public sealed class ApplicationInitializationCallbackParams
@@ -170,6 +155,16 @@ namespace Windows.UI.Xaml
         }
 
         public static Application Current { get; private set; }
+
+        public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
+
+        /// <summary>
+        /// Builds the XAML file at the ms-appx:/// address (the output folder) onto the component.
+        /// </summary>
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+            XamlLoader.Load(component, resourceLocator);
+        }
 
         public event UnhandledExceptionEventHandler UnhandledException;
 
@@ -209,6 +204,7 @@ namespace Windows.UI.Xaml
             var ended = new ManualResetEventSlim();
             _runEnded = ended;
             Window.Current = new Window();
+            Windows.Phone.UI.Input.HardwareButtons.Reset();
             CoreApplication.MainView.CoreWindow.Dispatcher.Post(() =>
             {
                 callback(new ApplicationInitializationCallbackParams());
@@ -248,6 +244,11 @@ namespace Windows.UI.Xaml
 
         public UIElement Content { get; set; }
 
+        /// <summary>
+        /// The phone's screen in its current orientation.
+        /// </summary>
+        public Rect Bounds { get; internal set; } = new Rect(0, 0, 400, 640);
+
         public CoreWindow CoreWindow
         {
             get { return CoreApplication.MainView.CoreWindow; }
@@ -274,23 +275,26 @@ namespace Windows.ApplicationModel.Activation
 
 namespace Windows.UI.Xaml.Controls
 {
-    public class Control : FrameworkElement
-    {
-    }
-
-    public class ContentControl : Control
-    {
-        public object Content { get; set; }
-    }
-
-    public class UserControl : Control
-    {
-        public UIElement Content { get; set; }
-    }
-
     public class Page : UserControl
     {
+        private AppBar _bottomAppBar;
+
         public Frame Frame { get; internal set; }
+
+        public AppBar BottomAppBar
+        {
+            get { return _bottomAppBar; }
+            set
+            {
+                _bottomAppBar = value;
+                FrameworkElement.SetParent(value, this);
+            }
+        }
+
+        internal override IEnumerable<object> LogicalChildren
+        {
+            get { return new object[] { this.Content, _bottomAppBar }; }
+        }
 
         protected internal virtual void OnNavigatedTo(NavigationEventArgs e)
         {

@@ -108,7 +108,7 @@ namespace GarbeRex.Tests
         {
             public object Parameter;
 
-            protected override void OnNavigatedTo(Windows.UI.Xaml.Navigation.NavigationEventArgs e)
+            protected internal override void OnNavigatedTo(Windows.UI.Xaml.Navigation.NavigationEventArgs e)
             {
                 this.Parameter = e.Parameter;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using CylaLor;
@@ -22,7 +21,7 @@ namespace GarbeRex.Tests
 
         public HttpRequestTests()
         {
-            _url = "http://127.0.0.1:" + FreePort() + "/";
+            _url = "http://127.0.0.1:" + TestSetup.FreePort() + "/";
             _listener.Prefixes.Add(_url);
             _listener.Start();
             Task.Run(async () =>
@@ -38,15 +37,6 @@ namespace GarbeRex.Tests
         public void Dispose()
         {
             _listener.Close();
-        }
-
-        private static int FreePort()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            return port;
         }
 
         private static async Task Answer(HttpListenerContext context, string text, string encoding = null)
@@ -112,7 +102,7 @@ namespace GarbeRex.Tests
             _handler = c => { c.Response.StatusCode = 404; c.Response.Close(); return Task.CompletedTask; };
 
             var notFound = await Send(_url + "missing");
-            var refused = await Send("http://127.0.0.1:" + FreePort() + "/");
+            var refused = await Send("http://127.0.0.1:" + TestSetup.FreePort() + "/");
 
             Assert.Equal("网络异常，请稍后重试", notFound[0].Message);
             Assert.Equal("网络异常，请稍后重试", refused[0].Message);

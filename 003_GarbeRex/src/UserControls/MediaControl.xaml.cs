@@ -15,7 +15,6 @@ using Windows.Media;
 using CylaLor;
 using GarbeRex.Utils;
 using DataModel;
-using Windows.UI.Xaml.Documents;
 using System.Threading;
 using Windows.UI.Xaml.Input;
 using Windows.Graphics.Display;

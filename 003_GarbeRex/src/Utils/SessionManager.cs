@@ -1,7 +1,5 @@
 using CylaLor;
 using Windows.ApplicationModel;
-using Windows.Security.Credentials;
-using Windows.UI.Popups;
 using GarbeRex.ViewModel;
 
 namespace GarbeRex.Utils

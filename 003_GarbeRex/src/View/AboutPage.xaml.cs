@@ -4,7 +4,6 @@ using Windows.ApplicationModel.Email;
 using Windows.ApplicationModel.Store;
 using Windows.Storage;
 using Windows.System;
-using Windows.UI.Popups;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Navigation;

@@ -34,5 +34,10 @@ namespace GarbeRex.View
             if (vm != null)
                 vm.ReloadLives();
         }
+
+        private void btnAbout_Click(object sender, RoutedEventArgs e)
+        {
+            CylaLor.NavigationHelper.Navigate(typeof(AboutPage));
+        }
     }
 }
