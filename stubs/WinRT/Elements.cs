@@ -199,6 +199,29 @@ namespace Windows.UI.Xaml
             get { return Enumerable.Empty<object>(); }
         }
 
+        /// <summary>
+        /// False while the element is on a page that its frame has not yet shown.
+        /// </summary>
+        internal virtual bool IsLoaded
+        {
+            get { return this.Parent is FrameworkElement ? ((FrameworkElement)this.Parent).IsLoaded : true; }
+        }
+
+        /// <summary>
+        /// Connects the bindings of the element and all it holds.
+        /// </summary>
+        internal void RefreshBindings()
+        {
+            foreach (var binding in this.Bindings.ToList())
+            {
+                binding.Refresh();
+            }
+            foreach (var child in this.LogicalChildren.OfType<FrameworkElement>())
+            {
+                child.RefreshBindings();
+            }
+        }
+
         internal static void SetParent(object child, DependencyObject parent)
         {
             var element = child as FrameworkElement;

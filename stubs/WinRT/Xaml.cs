@@ -281,6 +281,17 @@ namespace Windows.UI.Xaml.Controls
 
         public Frame Frame { get; internal set; }
 
+        /// <summary>
+        /// Set once the frame has shown the page (after OnNavigatedTo), as the phone raises Loaded;
+        /// the bindings on the page's DataContext connect then.
+        /// </summary>
+        internal bool Shown { get; set; }
+
+        internal override bool IsLoaded
+        {
+            get { return this.Shown; }
+        }
+
         public AppBar BottomAppBar
         {
             get { return _bottomAppBar; }
@@ -352,6 +363,8 @@ namespace Windows.UI.Xaml.Controls
             _current = entry;
             this.Content = page;
             page.OnNavigatedTo(args);
+            page.Shown = true;
+            page.RefreshBindings();
         }
     }
 }

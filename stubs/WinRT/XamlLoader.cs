@@ -359,6 +359,10 @@ namespace Windows.UI.Xaml
 
         public void Refresh()
         {
+            if (!_description.HasSource && !_target.IsLoaded)
+            {
+                return;
+            }
             if (!_target.Dispatcher.HasThreadAccess)
             {
                 _target.Dispatcher.Post(this.Refresh);

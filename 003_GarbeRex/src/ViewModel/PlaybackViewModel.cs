@@ -130,9 +130,9 @@ namespace GarbeRex.ViewModel
                 }
                 else
                 {
-                    // Any status other than "4" shows the toast and skips loading the playlist. In
-                    // that case RoomInfo stays as the placeholder.
-                    if (task.Result.Status != "4")
+                    // Any status other than "2" (live) shows the toast and skips loading the
+                    // playlist. In that case RoomInfo stays as the placeholder.
+                    if (task.Result.Status != "2")
                     {
                         //主播尚未开播
                         ToastHelper.ShowToast("主播尚未开播");
