@@ -20,9 +20,7 @@ namespace SM.Media
             Idle,
             Opening,
             OpenMedia,
-            Seeking,
             Playing,
-            Closing,
             Closed,
             Error,
         }

@@ -37,10 +37,8 @@ namespace Windows.UI.Core
 
     public enum CoreDispatcherPriority
     {
-        Idle = -2,
         Low = -1,
         Normal = 0,
-        High = 1,
     }
 
     public sealed class CoreWindow
@@ -126,23 +124,6 @@ namespace Windows.UI.Core
             public override void Post(SendOrPostCallback d, object state)
             {
                 _dispatcher.Post(() => d(state));
-            }
-
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                if (_dispatcher.HasThreadAccess)
-                {
-                    d(state);
-                }
-                else
-                {
-                    _dispatcher.RunAsync(CoreDispatcherPriority.Normal, () => d(state)).Task.Wait();
-                }
-            }
-
-            public override SynchronizationContext CreateCopy()
-            {
-                return this;
             }
         }
     }

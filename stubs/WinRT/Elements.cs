@@ -78,12 +78,6 @@ namespace Windows.UI.Xaml
 
     public sealed class ExceptionRoutedEventArgs : RoutedEventArgs
     {
-        internal ExceptionRoutedEventArgs(string errorMessage)
-        {
-            this.ErrorMessage = errorMessage;
-        }
-
-        public string ErrorMessage { get; private set; }
     }
 
     public delegate void ExceptionRoutedEventHandler(object sender, ExceptionRoutedEventArgs e);
@@ -162,7 +156,6 @@ namespace Windows.UI.Xaml
         public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
         public VerticalAlignment VerticalAlignment { get; set; } = VerticalAlignment.Stretch;
         public object Tag { get; set; }
-        public string Name { get; set; }
         public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
         public DependencyObject Parent { get; private set; }
 
@@ -269,9 +262,6 @@ namespace Windows.UI.Xaml.Input
     public enum ManipulationModes
     {
         None = 0,
-        TranslateX = 1,
-        TranslateY = 2,
-        System = 0x10000,
         All = 0xFFFF,
     }
 
@@ -311,9 +301,7 @@ namespace Windows.UI.Xaml.Media
     public enum Stretch
     {
         None = 0,
-        Fill = 1,
         Uniform = 2,
-        UniformToFill = 3,
     }
 }
 
@@ -350,7 +338,6 @@ namespace Windows.UI.Xaml.Controls
     {
         public Brush Background { get; set; }
         public Brush Foreground { get; set; }
-        public double FontSize { get; set; } = 15;
     }
 
     [ContentProperty(Name = "Content")]
@@ -531,24 +518,20 @@ namespace Windows.UI.Xaml.Controls
         }
     }
 
-    [ContentProperty(Name = "Items")]
     public class ItemsControl : Control
     {
-        public List<object> Items { get; } = new List<object>();
         public object ItemsSource { get; set; }
         public DataTemplate ItemTemplate { get; set; }
     }
 
     public sealed class SelectionChangedEventArgs : RoutedEventArgs
     {
-        internal SelectionChangedEventArgs(IList<object> removedItems, IList<object> addedItems)
+        internal SelectionChangedEventArgs(IList<object> addedItems)
         {
-            this.RemovedItems = removedItems;
             this.AddedItems = addedItems;
         }
 
         public IList<object> AddedItems { get; private set; }
-        public IList<object> RemovedItems { get; private set; }
     }
 
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
@@ -567,15 +550,13 @@ namespace Windows.UI.Xaml.Controls
             get { return _selectedItem; }
             set
             {
-                var old = _selectedItem;
-                if (!object.Equals(old, value))
+                if (!object.Equals(_selectedItem, value))
                 {
                     _selectedItem = value;
                     if (this.SelectionChanged != null)
                     {
-                        var removed = old == null ? new List<object>() : new List<object> { old };
                         var added = value == null ? new List<object>() : new List<object> { value };
-                        this.SelectionChanged(this, new SelectionChangedEventArgs(removed, added));
+                        this.SelectionChanged(this, new SelectionChangedEventArgs(added));
                     }
                 }
             }

@@ -131,7 +131,7 @@ namespace Windows.UI.Xaml.Controls
                     this.SetState(MediaElementState.Closed);
                     if (this.MediaFailed != null)
                     {
-                        this.MediaFailed(this, new ExceptionRoutedEventArgs("The source holds no media."));
+                        this.MediaFailed(this, new ExceptionRoutedEventArgs());
                     }
                     return;
                 }
@@ -265,7 +265,6 @@ namespace Windows.Media
     public enum MediaPlaybackStatus
     {
         Closed = 0,
-        Changing = 1,
         Stopped = 2,
         Playing = 3,
         Paused = 4,
@@ -442,8 +441,6 @@ namespace Windows.Graphics.Display
         None = 0,
         Landscape = 1,
         Portrait = 2,
-        LandscapeFlipped = 4,
-        PortraitFlipped = 8,
     }
 
     public static class DisplayInformation

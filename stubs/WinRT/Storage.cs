@@ -57,7 +57,6 @@ namespace Windows.Storage
     public enum ApplicationDataCreateDisposition
     {
         Always = 0,
-        Existing = 1,
     }
 
     public sealed class StorageFolder
@@ -167,10 +166,6 @@ namespace Windows.Storage
                 ApplicationDataContainer container;
                 if (!_containers.TryGetValue(name, out container))
                 {
-                    if (disposition == ApplicationDataCreateDisposition.Existing)
-                    {
-                        throw new global::System.IO.FileNotFoundException("The container does not exist.", name);
-                    }
                     container = new ApplicationDataContainer(_root, null);
                     _containers.Add(name, container);
                     _root.Save();

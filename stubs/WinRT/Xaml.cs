@@ -25,15 +25,11 @@ namespace Windows.UI.Xaml
 
     public sealed class DependencyPropertyChangedEventArgs
     {
-        internal DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue)
+        internal DependencyPropertyChangedEventArgs(object newValue)
         {
-            this.Property = property;
-            this.OldValue = oldValue;
             this.NewValue = newValue;
         }
 
-        public DependencyProperty Property { get; private set; }
-        public object OldValue { get; private set; }
         public object NewValue { get; private set; }
     }
 
@@ -111,7 +107,7 @@ namespace Windows.UI.Xaml
             {
                 if (dp.Metadata.PropertyChangedCallback != null)
                 {
-                    dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(dp, old, value));
+                    dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(value));
                 }
                 if (this.ValueChanged != null)
                 {
@@ -247,12 +243,7 @@ namespace Windows.UI.Xaml
         /// <summary>
         /// The phone's screen in its current orientation.
         /// </summary>
-        public Rect Bounds { get; internal set; } = new Rect(0, 0, 400, 640);
-
-        public CoreWindow CoreWindow
-        {
-            get { return CoreApplication.MainView.CoreWindow; }
-        }
+        public Rect Bounds { get; } = new Rect(0, 0, 400, 640);
 
         public void Activate()
         {
@@ -354,7 +345,7 @@ namespace Windows.UI.Xaml.Controls
         {
             var page = (Page)Activator.CreateInstance(entry.Key);
             page.Frame = this;
-            var args = new NavigationEventArgs(page, mode, entry.Value, entry.Key);
+            var args = new NavigationEventArgs(mode, entry.Value);
             var old = this.Content as Page;
             if (old != null)
             {
@@ -375,24 +366,18 @@ namespace Windows.UI.Xaml.Navigation
     {
         New = 0,
         Back = 1,
-        Forward = 2,
-        Refresh = 3,
     }
 
     public sealed class NavigationEventArgs
     {
-        internal NavigationEventArgs(object content, NavigationMode navigationMode, object parameter, Type sourcePageType)
+        internal NavigationEventArgs(NavigationMode navigationMode, object parameter)
         {
-            this.Content = content;
             this.NavigationMode = navigationMode;
             this.Parameter = parameter;
-            this.SourcePageType = sourcePageType;
         }
 
-        public object Content { get; private set; }
         public NavigationMode NavigationMode { get; private set; }
         public object Parameter { get; private set; }
-        public Type SourcePageType { get; private set; }
     }
 }
 

@@ -139,11 +139,6 @@ namespace Windows.UI.Xaml
         private void SetName(object target, string name)
         {
             _names[name] = target;
-            var element = target as FrameworkElement;
-            if (element != null)
-            {
-                element.Name = name;
-            }
             var field = _component.GetType().GetField(name, AnyInstance);
             if (field != null && field.FieldType.IsInstanceOfType(target))
             {
