@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
@@ -127,6 +128,19 @@ namespace GarbeRex.Tests
             }
             Assert.Contains("boom on the UI thread", Log.ReadExceptionLog());
             Assert.True(SessionManager.IsExceptionHappened);
+        }
+
+        [Fact]
+        public void SessionManager_ValuesSurviveARestart()
+        {
+            SessionManager.IsLogin = true;
+            SessionManager.Token = "token-1";
+
+            // The settings as the next start reads them back from local storage.
+            var settings = Windows.Storage.ApplicationDataContainer.Load(Path.Combine(Windows.Storage.ApplicationData.Current.LocalFolder.Path, "settings.json"));
+
+            Assert.Equal(true, settings.Values["_isLogin"]);
+            Assert.Equal("token-1", settings.Values["_token"]);
         }
     }
 }

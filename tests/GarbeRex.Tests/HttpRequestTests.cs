@@ -42,15 +42,15 @@ namespace GarbeRex.Tests
         private static async Task Answer(HttpListenerContext context, string text, string encoding = null)
         {
             var body = Encoding.UTF8.GetBytes(text);
-            if (encoding == "gzip")
+            if (encoding != null)
             {
                 var packed = new MemoryStream();
-                using (var gzip = new GZipStream(packed, CompressionMode.Compress))
+                using (var zip = encoding == "gzip" ? (Stream)new GZipStream(packed, CompressionMode.Compress) : new DeflateStream(packed, CompressionMode.Compress))
                 {
-                    gzip.Write(body, 0, body.Length);
+                    zip.Write(body, 0, body.Length);
                 }
                 body = packed.ToArray();
-                context.Response.AddHeader("Content-Encoding", "gzip");
+                context.Response.AddHeader("Content-Encoding", encoding);
             }
             await context.Response.OutputStream.WriteAsync(body, 0, body.Length);
             context.Response.Close();
@@ -74,16 +74,18 @@ namespace GarbeRex.Tests
         }
 
         [Fact]
-        public async Task Get_PlainAndGzipBodies()
+        public async Task Get_PlainGzipAndDeflateBodies()
         {
-            _handler = c => Answer(c, "body of " + c.Request.Url.AbsolutePath, c.Request.Url.AbsolutePath == "/packed" ? "gzip" : null);
+            _handler = c => Answer(c, "body of " + c.Request.Url.AbsolutePath, c.Request.Url.AbsolutePath == "/plain" ? null : c.Request.Url.AbsolutePath.Substring(1));
 
             var plain = await Send(_url + "plain");
-            var packed = await Send(_url + "packed");
+            var gzip = await Send(_url + "gzip");
+            var deflate = await Send(_url + "deflate");
 
             Assert.Equal("请求成功", plain[0].Message);
             Assert.Equal("body of /plain", plain[0].ResponseEntity);
-            Assert.Equal("body of /packed", packed[0].ResponseEntity);
+            Assert.Equal("body of /gzip", gzip[0].ResponseEntity);
+            Assert.Equal("body of /deflate", deflate[0].ResponseEntity);
         }
 
         [Fact]
@@ -97,15 +99,17 @@ namespace GarbeRex.Tests
         }
 
         [Fact]
-        public async Task NotFoundAndRefusedAreNetworkErrors()
+        public async Task NotFoundAndRefusedAreNetworkErrors_OtherNon200IsAFailure()
         {
-            _handler = c => { c.Response.StatusCode = 404; c.Response.Close(); return Task.CompletedTask; };
+            _handler = c => { c.Response.StatusCode = c.Request.Url.AbsolutePath == "/accepted" ? 202 : 404; c.Response.Close(); return Task.CompletedTask; };
 
             var notFound = await Send(_url + "missing");
             var refused = await Send("http://127.0.0.1:" + TestSetup.FreePort() + "/");
+            var accepted = await Send(_url + "accepted");
 
             Assert.Equal("网络异常，请稍后重试", notFound[0].Message);
             Assert.Equal("网络异常，请稍后重试", refused[0].Message);
+            Assert.Equal("获取失败，请稍后重试", accepted[0].Message);
         }
 
         [Fact]

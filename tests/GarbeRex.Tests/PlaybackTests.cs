@@ -65,6 +65,11 @@ namespace GarbeRex.Tests
             return (PlaybackViewModel)page.ViewModel;
         }
 
+        private static bool LoadingMask(PlaybackPage page)
+        {
+            return ((Grid)page.Content).Children.Any(c => (c as Grid)?.Tag as string == "_loading_grid");
+        }
+
         private static Task Playing(AppRun app, PlaybackPage page, string variant)
         {
             return app.Until(() => Player(page).CurrentState == MediaElementState.Playing
@@ -78,6 +83,7 @@ namespace GarbeRex.Tests
             {
                 var page = Open(app, "2001");
                 Assert.Equal("星际闲聊", app.Ui(() => Part<TextBlock>(page, "txtTitle").Text));
+                Assert.True(app.Ui(() => LoadingMask(page)));
 
                 await Playing(app, page, "v2001_2500000");
                 var list = ViewModel(page).ResolutionList;
@@ -85,8 +91,7 @@ namespace GarbeRex.Tests
                 Assert.Equal(new[] { 600000, 1200000, 2500000 }, list.Select(r => r.BandWidth));
                 Assert.Same(list[2], ViewModel(page).SelectedResolution);
                 Assert.Equal(Visibility.Visible, Part<ComboBox>(Control(page), "resolutionCombo").Visibility);
-                await app.Until(() => !((Grid)page.Content).Children.Any(c => (c as Grid)?.Tag as string == "_loading_grid")
-                    && SystemMediaTransportControls.GetForCurrentView().PlaybackStatus == MediaPlaybackStatus.Playing);
+                await app.Until(() => !LoadingMask(page) && SystemMediaTransportControls.GetForCurrentView().PlaybackStatus == MediaPlaybackStatus.Playing);
                 Assert.Equal("Cici", app.Ui(() => Part<TextBlock>(page, "txtNickName").Text));
             }
         }
@@ -103,11 +108,13 @@ namespace GarbeRex.Tests
 
                 page = Open(app, "2004");
                 await app.Toast("主播尚未开播");
+                await app.Until(() => !LoadingMask(page));
                 Assert.Null(Player(page).StreamSource);
                 app.Ui(() => HardwareButtons.PerformBackPressed());
 
-                Open(app, "9999");
+                page = Open(app, "9999");
                 await app.Toast("房间不存在");
+                await app.Until(() => !LoadingMask(page));
             }
         }
 
@@ -150,7 +157,7 @@ namespace GarbeRex.Tests
                 Assert.Equal(new[] { Visibility.Collapsed, Visibility.Collapsed }, app.Ui(masks));
 
                 app.Ui(() => Player(page).PerformManipulationStarting());
-                await Task.Delay(2500);
+                await Task.Delay(2000);
                 Assert.Equal(Visibility.Visible, app.Ui(masks)[0]);
                 await app.Until(() => masks().All(v => v == Visibility.Collapsed), 3);
             }
