@@ -5,8 +5,11 @@ using DataModel;
 using GarbeRex.UserControls;
 using GarbeRex.View;
 using GarbeRex.ViewModel;
+using Windows.ApplicationModel.Core;
+using Windows.Foundation;
 using Windows.Media;
 using Windows.Phone.UI.Input;
+using Windows.UI.Core;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Media;
@@ -81,9 +84,19 @@ namespace GarbeRex.Tests
         {
             using (var app = await StartAtGame2())
             {
-                var page = Open(app, "2001");
+                var maskShown = false;
+                IAsyncAction check = null;
+                var page = app.Ui(() =>
+                {
+                    var opened = Open(app, "2001");
+                    // Queued on the UI thread behind the mask that the tap queued, so ahead of the
+                    // answers that hide it.
+                    check = CoreApplication.MainView.CoreWindow.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () => maskShown = LoadingMask(opened));
+                    return opened;
+                });
+                await check.AsTask();
+                Assert.True(maskShown);
                 Assert.Equal("星际闲聊", app.Ui(() => Part<TextBlock>(page, "txtTitle").Text));
-                Assert.True(app.Ui(() => LoadingMask(page)));
 
                 await Playing(app, page, "v2001_2500000");
                 var list = ViewModel(page).ResolutionList;
@@ -139,12 +152,16 @@ namespace GarbeRex.Tests
         {
             using (var app = await StartAtGame2())
             {
-                var page = Open(app, "2001");
                 var loadingWhileOpening = false;
-                app.Ui(() => Player(page).CurrentStateChanged += (s, e) =>
+                var page = app.Ui(() =>
                 {
-                    if (Player(page).CurrentState == MediaElementState.Opening)
-                        loadingWhileOpening = Part<StackPanel>(Control(page), "loadingPannel").Visibility == Visibility.Visible;
+                    var opened = Open(app, "2001");
+                    Player(opened).CurrentStateChanged += (s, e) =>
+                    {
+                        if (Player(opened).CurrentState == MediaElementState.Opening)
+                            loadingWhileOpening = Part<StackPanel>(Control(opened), "loadingPannel").Visibility == Visibility.Visible;
+                    };
+                    return opened;
                 });
                 await Playing(app, page, "v2001_2500000");
                 Assert.True(loadingWhileOpening);
@@ -157,7 +174,7 @@ namespace GarbeRex.Tests
                 Assert.Equal(new[] { Visibility.Collapsed, Visibility.Collapsed }, app.Ui(masks));
 
                 app.Ui(() => Player(page).PerformManipulationStarting());
-                await Task.Delay(2000);
+                await Task.Delay(1500);
                 Assert.Equal(Visibility.Visible, app.Ui(masks)[0]);
                 await app.Until(() => masks().All(v => v == Visibility.Collapsed), 3);
             }
