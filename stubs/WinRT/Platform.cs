@@ -295,17 +295,13 @@ namespace Windows.UI.ViewManagement
         }
 
         public StatusBarProgressIndicator ProgressIndicator { get; } = new StatusBarProgressIndicator();
-        public bool IsShown { get; private set; }
-
         public IAsyncAction ShowAsync()
         {
-            this.IsShown = true;
             return new TaskAsyncAction(Task.CompletedTask);
         }
 
         public IAsyncAction HideAsync()
         {
-            this.IsShown = false;
             return new TaskAsyncAction(Task.CompletedTask);
         }
     }
@@ -313,17 +309,13 @@ namespace Windows.UI.ViewManagement
     public sealed class StatusBarProgressIndicator
     {
         public string Text { get; set; }
-        public bool IsShown { get; private set; }
-
         public IAsyncAction ShowAsync()
         {
-            this.IsShown = true;
             return new TaskAsyncAction(Task.CompletedTask);
         }
 
         public IAsyncAction HideAsync()
         {
-            this.IsShown = false;
             return new TaskAsyncAction(Task.CompletedTask);
         }
     }
@@ -410,11 +402,8 @@ namespace Windows.System.Display
 {
     public sealed class DisplayRequest
     {
-        public bool IsActive { get; private set; }
-
         public void RequestActive()
         {
-            this.IsActive = true;
         }
     }
 }

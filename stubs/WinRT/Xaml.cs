@@ -52,27 +52,23 @@ namespace Windows.UI.Xaml
 
     public sealed class DependencyProperty
     {
-        private DependencyProperty(string name, Type propertyType, Type ownerType, PropertyMetadata metadata)
+        private DependencyProperty(string name, PropertyMetadata metadata)
         {
             this.Name = name;
-            this.PropertyType = propertyType;
-            this.OwnerType = ownerType;
             this.Metadata = metadata ?? new PropertyMetadata(null);
         }
 
         internal string Name { get; private set; }
-        internal Type PropertyType { get; private set; }
-        internal Type OwnerType { get; private set; }
         internal PropertyMetadata Metadata { get; private set; }
 
         public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata)
         {
-            return new DependencyProperty(name, propertyType, ownerType, typeMetadata);
+            return new DependencyProperty(name, typeMetadata);
         }
 
         public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
         {
-            return new DependencyProperty(name, propertyType, ownerType, defaultMetadata);
+            return new DependencyProperty(name, defaultMetadata);
         }
     }
 
