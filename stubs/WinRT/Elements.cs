@@ -193,7 +193,7 @@ namespace Windows.UI.Xaml
         }
 
         /// <summary>
-        /// False while the element is on a page that its frame has not yet shown.
+        /// False while the element is on a page that its frame has not yet shown, or has left.
         /// </summary>
         internal virtual bool IsLoaded
         {
@@ -201,7 +201,8 @@ namespace Windows.UI.Xaml
         }
 
         /// <summary>
-        /// Connects the bindings of the element and all it holds.
+        /// Connects the bindings of the element and all it holds; once its page is left, drops
+        /// their subscriptions.
         /// </summary>
         internal void RefreshBindings()
         {

@@ -270,7 +270,8 @@ namespace Windows.UI.Xaml.Controls
 
         /// <summary>
         /// Set once the frame has shown the page (after OnNavigatedTo), as the phone raises Loaded;
-        /// the bindings on the page's DataContext connect then.
+        /// the bindings on the page's DataContext connect then. Cleared when the frame leaves the
+        /// page (after OnNavigatedFrom), as on Unloaded; its bindings drop their subscriptions then.
         /// </summary>
         internal bool Shown { get; set; }
 
@@ -346,6 +347,8 @@ namespace Windows.UI.Xaml.Controls
             if (old != null)
             {
                 old.OnNavigatedFrom(args);
+                old.Shown = false;
+                old.RefreshBindings();
             }
             _current = entry;
             this.Content = page;

@@ -354,10 +354,6 @@ namespace Windows.UI.Xaml
 
         public void Refresh()
         {
-            if (!_description.HasSource && !_target.IsLoaded)
-            {
-                return;
-            }
             if (!_target.Dispatcher.HasThreadAccess)
             {
                 _target.Dispatcher.Post(this.Refresh);
@@ -368,6 +364,10 @@ namespace Windows.UI.Xaml
                 watched.PropertyChanged -= this.OnSourceChanged;
             }
             _watched.Clear();
+            if (!_description.HasSource && !_target.IsLoaded)
+            {
+                return;
+            }
             var value = this.Root();
             foreach (var segment in _path)
             {

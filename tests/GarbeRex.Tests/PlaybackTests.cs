@@ -206,11 +206,17 @@ namespace GarbeRex.Tests
         {
             using (var app = await StartAtGame2())
             {
+                var left = Open(app, "2002");
+                await Playing(app, left, "v2002_800000");
+                app.Ui(() => HardwareButtons.PerformBackPressed());
                 var page = Open(app, "2003");
 
                 await app.Toast("加载节目失败，重进试试吧");
                 await app.Until(() => Player(page).CurrentState == MediaElementState.Closed && Player(page).StreamSource == null);
                 Assert.Equal(Visibility.Collapsed, Part<StackPanel>(Control(page), "loadingPannel").Visibility);
+                // The page left before no longer follows the view model: only the shown page toasts.
+                await Task.Delay(300);
+                Assert.Single(app.Output.Split("Toast: 加载节目失败").Skip(1));
             }
         }
 
@@ -227,6 +233,10 @@ namespace GarbeRex.Tests
                 Assert.IsType<GameLivePage>(app.Page);
                 Assert.Equal(MediaElementState.Closed, Player(page).CurrentState);
                 await app.Until(() => SystemMediaTransportControls.GetForCurrentView().PlaybackStatus == MediaPlaybackStatus.Closed);
+
+                // The page left no longer follows the view model: only the shown page plays.
+                await Playing(app, Open(app, "2002"), "v2002_800000");
+                Assert.Equal(MediaElementState.Closed, app.Ui(() => Player(page).CurrentState));
             }
         }
     }
