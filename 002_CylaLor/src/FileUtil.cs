@@ -160,7 +160,7 @@ namespace CylaLor
                             // The buffer is sized from the stream length in bytes, so the whole
                             // file is held in memory at once.
                             byte[] buffer = new byte[stream.Length];
-                            stream.Read(buffer, 0, buffer.Length);
+                            stream.ReadExactly(buffer, 0, buffer.Length);
 
                             content = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
                         }

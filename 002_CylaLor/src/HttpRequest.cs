@@ -107,6 +107,7 @@ namespace CylaLor
             if (response.StatusCode != HttpStatusCode.OK)
             {
                 Log.Output("请求失败");
+                response.Dispose();
                 this.OnComplete(new RequestCompleteArgs { Message = "获取失败，请稍后重试" });
                 return;
             }
@@ -118,7 +119,16 @@ namespace CylaLor
             }
 
             RequestCompleteArgs args = new RequestCompleteArgs() { Message = "请求成功", ResponseEntity = "" };
-            HandleResponseStream(response, args);
+            try
+            {
+                HandleResponseStream(response, args);
+            }
+            catch (Exception ex)
+            {
+                // A connection lost or a corrupt compressed body while the body is read.
+                Log.Output(ex.Message);
+                args = new RequestCompleteArgs { Message = "网络异常，请稍后重试" };
+            }
 
             this.OnComplete(args);
         }
@@ -166,7 +176,16 @@ namespace CylaLor
             }
 
             RequestCompleteArgs args = new RequestCompleteArgs() { Message = "请求成功", ResponseEntity = "" };
-            HandleResponseStream(response, args);
+            try
+            {
+                HandleResponseStream(response, args);
+            }
+            catch (Exception ex)
+            {
+                // A connection lost or a corrupt compressed body while the body is read.
+                Log.Output(ex.Message);
+                args = new RequestCompleteArgs { Message = "网络异常，请稍后重试" };
+            }
 
             this.OnComplete(args);
         }

@@ -74,18 +74,27 @@ namespace GarbeRex.Tests
         }
 
         [Fact]
-        public async Task Get_PlainGzipAndDeflateBodies()
+        public async Task Get_PlainGzipAndDeflateBodies_CorruptBodyIsANetworkError()
         {
-            _handler = c => Answer(c, "body of " + c.Request.Url.AbsolutePath, c.Request.Url.AbsolutePath == "/plain" ? null : c.Request.Url.AbsolutePath.Substring(1));
+            _handler = c =>
+            {
+                if (c.Request.Url.AbsolutePath != "/corrupt")
+                    return Answer(c, "body of " + c.Request.Url.AbsolutePath, c.Request.Url.AbsolutePath == "/plain" ? null : c.Request.Url.AbsolutePath.Substring(1));
+                c.Response.AddHeader("Content-Encoding", "gzip");
+                return Answer(c, "not gzip at all");
+            };
 
             var plain = await Send(_url + "plain");
             var gzip = await Send(_url + "gzip");
             var deflate = await Send(_url + "deflate");
+            var corrupt = await Send(_url + "corrupt");
 
             Assert.Equal("请求成功", plain[0].Message);
             Assert.Equal("body of /plain", plain[0].ResponseEntity);
             Assert.Equal("body of /gzip", gzip[0].ResponseEntity);
             Assert.Equal("body of /deflate", deflate[0].ResponseEntity);
+            Assert.Equal("网络异常，请稍后重试", corrupt[0].Message);
+            Assert.Null(corrupt[0].ResponseEntity);
         }
 
         [Fact]
