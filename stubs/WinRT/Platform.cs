@@ -400,10 +400,21 @@ namespace Windows.System
 
 namespace Windows.System.Display
 {
+    /// <summary>
+    /// The screen stays on while any request is active; Active counts the active requests.
+    /// </summary>
     public sealed class DisplayRequest
     {
+        public static int Active { get; private set; }
+
         public void RequestActive()
         {
+            Active++;
+        }
+
+        public void RequestRelease()
+        {
+            Active--;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using DataModel;
 using GarbeRex.UserControls;
@@ -9,6 +10,7 @@ using Windows.ApplicationModel.Core;
 using Windows.Foundation;
 using Windows.Media;
 using Windows.Phone.UI.Input;
+using Windows.System.Display;
 using Windows.UI.Core;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
@@ -79,6 +81,26 @@ namespace GarbeRex.Tests
                 && Player(page).StreamSource.Segments[0].AbsoluteUri == "http://hls.stream.example/zqlive/" + variant + "_0.ts");
         }
 
+        /// <summary>
+        /// Sends the service's requests to the stand-in, and the stream host's to a closed port.
+        /// </summary>
+        private sealed class StreamHostDown : IWebProxy
+        {
+            private readonly Uri _closed = new Uri("http://127.0.0.1:" + TestSetup.FreePort());
+
+            public ICredentials Credentials { get; set; }
+
+            public Uri GetProxy(Uri destination)
+            {
+                return destination.Host.StartsWith("hls.") ? _closed : new Uri(TestSetup.ServiceUrl);
+            }
+
+            public bool IsBypassed(Uri host)
+            {
+                return false;
+            }
+        }
+
         [Fact]
         public async Task OpenAndWatch_QualitiesByBandwidthAndTheHighestPlaying()
         {
@@ -110,7 +132,7 @@ namespace GarbeRex.Tests
         }
 
         [Fact]
-        public async Task OpenRooms_OneBitrateNotLiveAndUnknown()
+        public async Task OpenRooms_OneBitrateNotLiveUnknownAndStreamHostDown()
         {
             using (var app = await StartAtGame2())
             {
@@ -128,6 +150,12 @@ namespace GarbeRex.Tests
                 page = Open(app, "9999");
                 await app.Toast("房间不存在");
                 await app.Until(() => !LoadingMask(page));
+                app.Ui(() => HardwareButtons.PerformBackPressed());
+
+                WebRequest.DefaultWebProxy = new StreamHostDown();
+                page = Open(app, "2001");
+                await app.Toast("加载节目失败，重进试试吧");
+                await app.Until(() => !LoadingMask(page) && ViewModel(page).RoomInfo.NickName == "Cici");
             }
         }
 
@@ -202,7 +230,7 @@ namespace GarbeRex.Tests
         }
 
         [Fact]
-        public async Task StreamWithNoMedia_FailsWithToastAndCleanup()
+        public async Task StreamWithNoMediaOrNoPlaylist_FailsWithToastAndCleanup()
         {
             using (var app = await StartAtGame2())
             {
@@ -217,6 +245,14 @@ namespace GarbeRex.Tests
                 // The page left before no longer follows the view model: only the shown page toasts.
                 await Task.Delay(300);
                 Assert.Single(app.Output.Split("Toast: 加载节目失败").Skip(1));
+
+                // A quality whose playlist is gone fails the same way.
+                app.Ui(() => HardwareButtons.PerformBackPressed());
+                page = Open(app, "2001");
+                await Playing(app, page, "v2001_2500000");
+                app.Ui(() => ViewModel(page).SelectedResolution = new VideoResolution { Uri = new Uri("http://hls.stream.example/zqlive/v2001_1.m3u8") });
+                await app.Until(() => app.Output.Split("Toast: 加载节目失败").Length == 3 && Player(page).CurrentState == MediaElementState.Closed);
+                Assert.Equal(Visibility.Collapsed, Part<StackPanel>(Control(page), "loadingPannel").Visibility);
             }
         }
 
@@ -227,16 +263,19 @@ namespace GarbeRex.Tests
             {
                 var page = Open(app, "2001");
                 await Playing(app, page, "v2001_2500000");
+                var screenKeptOn = DisplayRequest.Active;
 
                 app.Ui(() => HardwareButtons.PerformBackPressed());
 
                 Assert.IsType<GameLivePage>(app.Page);
                 Assert.Equal(MediaElementState.Closed, Player(page).CurrentState);
+                Assert.Equal(screenKeptOn - 1, DisplayRequest.Active);
                 await app.Until(() => SystemMediaTransportControls.GetForCurrentView().PlaybackStatus == MediaPlaybackStatus.Closed);
 
                 // The page left no longer follows the view model: only the shown page plays.
                 await Playing(app, Open(app, "2002"), "v2002_800000");
                 Assert.Equal(MediaElementState.Closed, app.Ui(() => Player(page).CurrentState));
+                Assert.Equal(screenKeptOn, DisplayRequest.Active);
             }
         }
     }

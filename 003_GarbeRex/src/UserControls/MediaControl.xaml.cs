@@ -154,9 +154,9 @@ namespace GarbeRex.UserControls
             if (newValue != null)
             {
                 var mediaControl = sender as MediaControl;
-                // A relative or absolute string is accepted. A string that is not a valid URI
-                // throws from the Uri constructor here.
-                mediaControl.player.PosterSource = new Windows.UI.Xaml.Media.Imaging.BitmapImage(new Uri(newValue, UriKind.RelativeOrAbsolute));    
+                // An absolute string is taken as it is, a relative one as a path in the app's
+                // package. A string that is not a valid URI throws from the Uri constructor here.
+                mediaControl.player.PosterSource = new Windows.UI.Xaml.Media.Imaging.BitmapImage(new Uri(new Uri("ms-appx:///"), newValue));    
             }
             else
             {
@@ -211,7 +211,7 @@ namespace GarbeRex.UserControls
             CleanupMediaStream();
             var playTask = PlayCurrentTrackAsync(source);    
             // The play task is not awaited. TaskCollector keeps track of it, and
-            // PlayCurrentTrackAsync swallows its own exceptions.
+            // PlayCurrentTrackAsync handles its own exceptions.
             TaskCollector.Default.Add(playTask, "OnPlay() PlayCurrentTrackAsync");  
         }
 
@@ -219,10 +219,12 @@ namespace GarbeRex.UserControls
         {
             // The old source is cleared before a new stream source is built.
             player.Source = null;
+            IMediaStreamFacade facade = null;
             try
             {
                 InitializeMediaStream();
-                var mediaSource = await _mediaStreamFacade.CreateMediaStreamSourceAsync(uri, CancellationToken.None);
+                facade = _mediaStreamFacade;
+                var mediaSource = await facade.CreateMediaStreamSourceAsync(uri, CancellationToken.None);
                 // A null stream source means nothing is set and Play is never called.
                 if (mediaSource == null)
                 {
@@ -232,6 +234,12 @@ namespace GarbeRex.UserControls
             }
             catch (Exception)
             {
+                // A stream that a newer source or leaving the page closed meanwhile fails unseen;
+                // the one still wanted fails as playback does.
+                if (facade == _mediaStreamFacade)
+                {
+                    player_MediaFailed(null, null);
+                }
                 return;
             }
             player.Play();
@@ -385,6 +393,12 @@ namespace GarbeRex.UserControls
             // The player is stopped and detached even when no facade exists.
             player.Stop();
             player.Source = null;
+            // The screen may turn off again until the next stream opens.
+            if (_displayRequest != null)
+            {
+                _displayRequest.RequestRelease();
+                _displayRequest = null;
+            }
             
             if (_mediaStreamFacade == null)
             {

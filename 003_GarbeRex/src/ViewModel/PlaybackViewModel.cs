@@ -121,6 +121,7 @@ namespace GarbeRex.ViewModel
             {
                 if (task.IsCanceled)
                 {
+                    LoadingManager.HideFullScreenLoading();
                     return;
                 }
                 else if (task.IsFaulted)
@@ -141,8 +142,15 @@ namespace GarbeRex.ViewModel
                     {
                         // The playlist is awaited first, so the full details replace the
                         // placeholder only after the qualities are set, or after the download
-                        // throws.
-                        await DownloadParentM3u8(String.Format("http://hls.stream.example/zqlive/{0}.m3u8", task.Result.VideoId));
+                        // failed with a toast.
+                        try
+                        {
+                            await DownloadParentM3u8(String.Format("http://hls.stream.example/zqlive/{0}.m3u8", task.Result.VideoId));
+                        }
+                        catch (Exception)
+                        {
+                            ToastHelper.ShowToast("加载节目失败，重进试试吧");
+                        }
                         CylaLor.WinrtDispatcherHelper.RunInMainThread(() => { RoomInfo = task.Result; });
                     }
                 }
