@@ -51,7 +51,14 @@ namespace DataModel
             {
                 if (action == null)
                 {
-                    action = new DispatchedHandler(() => _propertyChanged(this, new PropertyChangedEventArgs(propertyName)));
+                    // The subscribers are read again when the handler runs; the last may have
+                    // left by then.
+                    action = new DispatchedHandler(() =>
+                    {
+                        var handler = _propertyChanged;
+                        if (handler != null)
+                            handler(this, new PropertyChangedEventArgs(propertyName));
+                    });
                 }
                 // The event is raised inside the handler passed to RunInMainThread, so subscribers
                 // are called from there and not directly on this call.
