@@ -32,8 +32,7 @@ namespace CylaLor
                 // 为空表示节点不存在，创建该节点
                 if (targetFolder == null)
                 {
-                    var folder = await _localFolder.CreateFolderAsync(pathSep[0]);
-                    targetFolder = folder;
+                    targetFolder = await _localFolder.CreateFolderAsync(pathSep[0]);
                 }
             }
 
@@ -49,8 +48,7 @@ namespace CylaLor
                 { }
                 if (file == null)
                 {
-                    var f = await targetFolder.CreateFileAsync(pathSep[1]);
-                    file = f;
+                    file = await targetFolder.CreateFileAsync(pathSep[1]);
                 }
 
                 // 写入内容
@@ -86,8 +84,7 @@ namespace CylaLor
                 // 为空表示节点不存在，创建该节点
                 if (targetFolder == null)
                 {
-                    var folder = await _localFolder.CreateFolderAsync(pathSep[0]);
-                    targetFolder = folder;
+                    targetFolder = await _localFolder.CreateFolderAsync(pathSep[0]);
                 }
             }
 
@@ -103,8 +100,7 @@ namespace CylaLor
                 { }
                 if (file == null)
                 {
-                    var f = await targetFolder.CreateFileAsync(pathSep[1]);
-                    file = f;
+                    file = await targetFolder.CreateFileAsync(pathSep[1]);
                 }
 
                 // 以追加模式写入流
@@ -142,8 +138,7 @@ namespace CylaLor
                 // 为空表示节点不存在，创建该节点
                 if (targetFolder == null)
                 {
-                    var folder = await _localFolder.CreateFolderAsync(pathSep[0]);
-                    targetFolder = folder;
+                    targetFolder = await _localFolder.CreateFolderAsync(pathSep[0]);
                 }
             }
 
@@ -255,14 +250,13 @@ namespace CylaLor
             // a container name.
             if (containerName == null)
             {
-                var localSettings = _localSettings;
-                if (localSettings.Values.Keys.Contains(key))
+                if (_localSettings.Values.Keys.Contains(key))
                 {
-                    localSettings.Values[key] = value;
+                    _localSettings.Values[key] = value;
                 }
                 else
                 {
-                    localSettings.Values.Add(key, value);
+                    _localSettings.Values.Add(key, value);
                 }
             }
             else
@@ -285,8 +279,7 @@ namespace CylaLor
         {
             if (containerName == null)
             {
-                var localSettings = _localSettings;
-                return localSettings.Values.Keys.Contains(key);
+                return _localSettings.Values.Keys.Contains(key);
             }
             else
             {
@@ -305,11 +298,9 @@ namespace CylaLor
         {
             if (containerName == null)
             {
-                var localSettings = _localSettings;
-                if (localSettings.Values.Keys.Contains(key))
+                if (_localSettings.Values.Keys.Contains(key))
                 {
-                    object temp = localSettings.Values[key];
-                    return temp;
+                    return _localSettings.Values[key];
                 }
                 else
                 {
@@ -321,8 +312,7 @@ namespace CylaLor
                 var container = _localSettings.CreateContainer(containerName, ApplicationDataCreateDisposition.Always);
                 if (container.Values.Keys.Contains(key))
                 {
-                    object temp = container.Values[key];
-                    return temp;
+                    return container.Values[key];
                 }
                 else
                 {

@@ -40,8 +40,7 @@ namespace DataModel
             {
                 servers = value;
                 // The decoded text is only logged. The stored value stays the encoded string.
-                string base64 = Convertor.Base64Decode(servers);
-                Log.Output("Servers: " + base64);
+                Log.Output("Servers: " + Convertor.Base64Decode(servers));
             }
         }
 
@@ -71,8 +70,7 @@ namespace DataModel
             set
             {
                 videoLevels = value;
-                string base64 = Convertor.Base64Decode(videoLevels);
-                Log.Output("VideoLevels: " + base64);
+                Log.Output("VideoLevels: " + Convertor.Base64Decode(videoLevels));
             }
         }
 
@@ -86,8 +84,7 @@ namespace DataModel
             set
             {
                 cdns = value;
-                string base64 = Convertor.Base64Decode(cdns);
-                Log.Output("Cdns: " + base64);
+                Log.Output("Cdns: " + Convertor.Base64Decode(cdns));
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using CylaLor;
-using Windows.UI.Core;
 
 namespace DataModel
 {
@@ -46,23 +45,17 @@ namespace DataModel
 
         protected void NotifyPropertyChanged(string propertyName)
         {
-            DispatchedHandler action = null;
             if (_propertyChanged != null)
             {
-                if (action == null)
-                {
-                    // The subscribers are read again when the handler runs; the last may have
-                    // left by then.
-                    action = new DispatchedHandler(() =>
-                    {
-                        var handler = _propertyChanged;
-                        if (handler != null)
-                            handler(this, new PropertyChangedEventArgs(propertyName));
-                    });
-                }
                 // The event is raised inside the handler passed to RunInMainThread, so subscribers
-                // are called from there and not directly on this call.
-                WinrtDispatcherHelper.RunInMainThread(action);
+                // are called from there and not directly on this call. The subscribers are read
+                // again when the handler runs; the last may have left by then.
+                WinrtDispatcherHelper.RunInMainThread(() =>
+                {
+                    var handler = _propertyChanged;
+                    if (handler != null)
+                        handler(this, new PropertyChangedEventArgs(propertyName));
+                });
             }
         }
 

@@ -262,14 +262,13 @@ namespace GarbeRex.UserControls
             // StateChange handlers touch UI elements, so the work is queued on this control's
             // dispatcher at low priority rather than run in the raising context. The returned
             // action is handed to TaskCollector so it is tracked rather than dropped.
-            Windows.Foundation.IAsyncAction dispatcher = Dispatcher.RunAsync(CoreDispatcherPriority.Low, () =>
+            Windows.Foundation.IAsyncAction action = Dispatcher.RunAsync(CoreDispatcherPriority.Low, () =>
             {
-                var message = tsMediaManagerStateEventArgs.Message;
                 // Null arguments are passed because player_CurrentStateChanged ignores them and
                 // reads the state from the player and the facade itself.
                 player_CurrentStateChanged(null, null);   
             });
-            TaskCollector.Default.Add(dispatcher.AsTask(), "TsMediaManagerOnStateChange"); 
+            TaskCollector.Default.Add(action.AsTask(), "TsMediaManagerOnStateChange"); 
         }
 
         private void player_CurrentStateChanged(object sender, RoutedEventArgs e)

@@ -165,7 +165,7 @@ namespace GarbeRex.ViewModel
         /// <returns></returns>
         private async Task DownloadParentM3u8(string uri)
         {
-            var httpWebRequest = (HttpWebRequest)WebRequest.Create(uri);
+            var httpWebRequest = WebRequest.Create(uri);
             var response = await httpWebRequest.GetResponseAsync();
             using (var stream = response.GetResponseStream())
             {
