@@ -276,14 +276,14 @@ namespace GarbeRex.UserControls
             var state = player == null ? MediaElementState.Closed : player.CurrentState;
             if (_mediaStreamFacade != null)
             {
-                var state1 = _mediaStreamFacade.State;
+                var facadeState = _mediaStreamFacade.State;
                 // While the facade is still opening or already playing, the MediaElement can
                 // report Closed. That case is treated as Opening so the loading animation stays up
                 // instead of flickering off.
                 if (state == MediaElementState.Closed)
                 {
-                    if ((TsMediaManager.MediaState.Playing == state1) || (TsMediaManager.MediaState.OpenMedia == state1) ||
-                        (TsMediaManager.MediaState.Opening == state1))
+                    if ((TsMediaManager.MediaState.Playing == facadeState) || (TsMediaManager.MediaState.OpenMedia == facadeState) ||
+                        (TsMediaManager.MediaState.Opening == facadeState))
                     {
                         state = MediaElementState.Opening;
                     }

@@ -194,34 +194,34 @@ namespace GarbeRex.ViewModel
                                 {
                                     var resolution = new VideoResolution();
                                     //PROGRAM-ID=0,BANDWIDTH=928000\nlive123_1_600.m3u8\n
-                                    var endIndex = s.IndexOf(',');
+                                    var commaIndex = s.IndexOf(',');
                                     // The first newline ends the attribute line. The bandwidth
                                     // value is read up to that newline, so it parses only when
                                     // BANDWIDTH is the last attribute on the line.
-                                    var endIndex2 = s.IndexOf('\n');
+                                    var newLineIndex = s.IndexOf('\n');
                                     // The program id is read up to the first comma, so it is set
                                     // only when that comma comes after the key.
-                                    var startIndex0 = s.IndexOf("PROGRAM-ID=");
-                                    if (startIndex0 > -1 && endIndex > startIndex0 + "PROGRAM-ID=".Length)
+                                    var programIdIndex = s.IndexOf("PROGRAM-ID=");
+                                    if (programIdIndex > -1 && commaIndex > programIdIndex + "PROGRAM-ID=".Length)
                                     {
                                         //PROGRAM-ID
-                                        var programId = s.Substring(startIndex0 + "PROGRAM-ID=".Length,
-                                            endIndex - (startIndex0 + "PROGRAM-ID=".Length));
+                                        var programId = s.Substring(programIdIndex + "PROGRAM-ID=".Length,
+                                            commaIndex - (programIdIndex + "PROGRAM-ID=".Length));
                                         resolution.ProgramId = programId;
                                     }
-                                    var startIndex1 = s.IndexOf("BANDWIDTH=");
-                                    if (startIndex1 > -1 && endIndex2 > startIndex1 + "BANDWIDTH=".Length)
+                                    var bandwidthIndex = s.IndexOf("BANDWIDTH=");
+                                    if (bandwidthIndex > -1 && newLineIndex > bandwidthIndex + "BANDWIDTH=".Length)
                                     {
                                         //BANDWIDTH
-                                        var band = s.Substring(startIndex1 + "BANDWIDTH=".Length,
-                                            endIndex2 - (startIndex1 + "BANDWIDTH=".Length));
+                                        var band = s.Substring(bandwidthIndex + "BANDWIDTH=".Length,
+                                            newLineIndex - (bandwidthIndex + "BANDWIDTH=".Length));
                                         // A value that is not an integer throws here. The catch
                                         // below then drops only this variant, and the other
                                         // variants still load.
                                         resolution.BandWidth = Convert.ToInt32(band);
                                     }
                                     //url
-                                    var part = s.Substring(endIndex2 + 1);
+                                    var part = s.Substring(newLineIndex + 1);
                                     // Absolute URIs are used as they are. Relative ones are
                                     // resolved against the fixed live prefix.
                                     if (part.StartsWith("http"))
